@@ -1,0 +1,57 @@
+namespace Quest.ZendeRel.ScriptRunner
+{
+    using System;
+    using System.IO;
+
+    public static class DirectoryInfoExtension
+    {
+
+        public static DirectoryInfo CreateDirectoryInfo(string path)
+        {
+
+            DirectoryInfo ret = null;
+            try
+            {
+                DirectoryInfo d = new DirectoryInfo(path);
+                ret = d;
+            }
+            catch (ArgumentNullException)
+            {
+            }
+            catch (ArgumentException)
+            {
+            }
+            catch (System.Security.SecurityException)
+            {
+            }
+            catch (PathTooLongException)
+            {
+            }
+
+            return ret;
+        }
+
+        public static Boolean DeleteEx(DirectoryInfo di, Boolean recursive)
+        {
+            if (di == null || !di.Exists)
+            {
+                return true;
+            }
+
+            bool ret = false;
+            try
+            {
+                di.Delete(recursive);
+                ret = true;
+            }
+            catch (System.Security.SecurityException)
+            {
+            }
+            catch (System.IO.IOException)
+            {
+            }
+
+            return ret;
+        }
+    }   
+}
