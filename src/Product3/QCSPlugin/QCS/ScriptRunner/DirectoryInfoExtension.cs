@@ -31,7 +31,7 @@ namespace Quest.ZendeRel.ScriptRunner
             return ret;
         }
 
-        public static Boolean DeleteEx(DirectoryInfo di, Boolean recursive)
+        public static Boolean DeleteEx(this DirectoryInfo di, Boolean recursive)
         {
             if (di == null || !di.Exists)
             {

@@ -131,7 +131,7 @@ namespace Quest.ZendeRel.ScriptRunner
             {
                 ret = new string[src.Length];
                 src.CopyTo(ret, 0);
-                Array.Resize<string>(ref ret, count);
+                Array.Resize<string>(ref ret, Math.Min(count, ret.Length));
             }
             else
             {
