@@ -29,6 +29,12 @@ namespace Quest.ZendeRel.ScriptRunner
             Program program = new Program(args);
             String serviceName = program.settings.ServiceName;
 
+            if (program.settings.ServiceExec)
+            {
+                ServiceBase.Run(new ScriptRunnerService(program));
+                return;
+            }
+
             switch (program.settings.ServiceCommand)
             {
                 case ServiceCommand.Install:
