@@ -195,8 +195,7 @@ namespace Quest.ZendeRel.ScriptRunner
                     //check or create destination folder
                     try
                     {
-                        IOUtils.CheckOrCreateDirectory(Path.GetDirectoryName(settings.ServicePath));
-                        savedState["create_directory"] = true;
+                        savedState["create_directory"] = IOUtils.CheckOrCreateDirectory(Path.GetDirectoryName(settings.ServicePath));
                     }
                     catch (Exception ex)
                     {
@@ -594,19 +593,13 @@ namespace Quest.ZendeRel.ScriptRunner
 
         public static void StartService(string serviceName, string[] args)
         {            
-            try
+            using (var sc = new ServiceController(serviceName))
             {
-                using (var sc = new ServiceController(serviceName))
+                if (sc.Status == ServiceControllerStatus.Stopped)
                 {
-                    if (sc.Status == ServiceControllerStatus.Stopped)
-                    {
-                        sc.Start(args);
-                        WaitServiceStatus(sc, ServiceControllerStatus.Running);                                            
-                    }
+                    sc.Start(args);
+                    WaitServiceStatus(sc, ServiceControllerStatus.Running);                                            
                 }
-            }
-            catch
-            {
             }
         }
 

@@ -25,13 +25,19 @@ namespace Quest.ZendeRel.ScriptRunner.Tests
             return installer;
         }
 
-        [Fact]
-        public void BeforeInstallCopiesServiceWithConfigAndManifest()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void BeforeInstallCopiesServiceWithConfigAndManifest(Boolean folderExisted)
         {
             Program program = new Program(new String[] { "-service", "install" });
             ProjectInstaller installer = NewInstaller(program);
             Hashtable savedState = new Hashtable();
             String path = NewServicePath();
+            if (folderExisted)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
+            }
 
             var dialogs = Dialogs.Answer(() => installer.OnProjectBeforeInstall(savedState),
                 Dialogs.Fill("ServicePath", path, DialogResult.OK),
@@ -44,7 +50,8 @@ namespace Quest.ZendeRel.ScriptRunner.Tests
             Assert.Equal(File.ReadAllBytes(ProductFolder.ExecuteFile), File.ReadAllBytes(path));
             Assert.Equal(Resources.app_config, File.ReadAllText(path + ".config"));
             Assert.Equal(Resources.Service_exe_manifest, File.ReadAllText(path + ".manifest"));
-            Assert.True((bool)savedState["create_directory"]);
+            // A rollback removes the folder only when the install created it.
+            Assert.Equal(!folderExisted, (bool)savedState["create_directory"]);
         }
 
         [Fact]

@@ -2,6 +2,7 @@ namespace Quest.ZendeRel.ScriptRunner.Tests
 {
     using System;
     using System.Windows.Forms;
+    using Quest.ZendeRel.ScriptRunner.Properties;
     using Xunit;
 
     public class ProgramTests
@@ -19,10 +20,14 @@ namespace Quest.ZendeRel.ScriptRunner.Tests
         [Fact]
         public void ServiceCommandsRunTheirJobWithoutUsage()
         {
-            foreach (String word in new String[] { "start", "stop", "pause", "continue", "install", "uninstall" })
+            foreach (String word in new String[] { "stop", "pause", "continue", "install", "uninstall" })
             {
                 Assert.Empty(Dialogs.Answer(() => Program.Main(new String[] { "-service", word, "-name", "ScriptRunnerTest" })));
             }
+
+            // There is no such service to start: start says so.
+            var dialogs = Dialogs.Answer(() => Program.Main(new String[] { "-service", "start", "-name", "ScriptRunnerTest" }), form => DialogResult.OK);
+            Assert.Equal(Resources.Error, Assert.Single(dialogs).Text);
         }
     }
 }

@@ -5,12 +5,15 @@ namespace Quest.ZendeRel.ScriptRunner
 
     public static class IOUtils
     {
-        public static void CheckOrCreateDirectory(String path)
+        // Returns true when the folder did not exist and was created.
+        public static Boolean CheckOrCreateDirectory(String path)
         {
             if (!Directory.Exists(path))
             {
                 Directory.CreateDirectory(path);
+                return true;
             }
+            return false;
         }
     }
 }

@@ -42,7 +42,14 @@ namespace Quest.ZendeRel.ScriptRunner
                     InternalInstaller.Run(program);
                     break;
                 case ServiceCommand.Start:
-                    ServiceUtils.StartService(serviceName, new string[0]);
+                    try
+                    {
+                        ServiceUtils.StartService(serviceName, new string[0]);
+                    }
+                    catch (Exception ex)
+                    {
+                        MessageBox.Show(program.parentWindow, Resources.Err_Start_Service + " " + ex.Message, Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    }
                     break;
                 case ServiceCommand.Stop:
                     ServiceUtils.StopService(serviceName);
