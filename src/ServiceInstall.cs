@@ -35,7 +35,7 @@ namespace Quest.ZendeRel.ScriptRunner
                 }
                 else
                 {                    
-                    MessageBox.Show(program.parentWindow, Resources.Err_Service_Alrady_Install, Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    MessageBox.Show(program.parentWindow, Resources.Err_Service_Already_Install, Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
             }
         }
@@ -314,7 +314,7 @@ namespace Quest.ZendeRel.ScriptRunner
             }
             catch (Exception ex)
             {
-                String message = Resources.Err_ApplyDirctory_Security + " " + ex.Message;
+                String message = Resources.Err_ApplyDirectory_Security + " " + ex.Message;
                 throw new Exception(message);
             }
             savedState["change_directory_security"] = true;
@@ -565,9 +565,9 @@ namespace Quest.ZendeRel.ScriptRunner
             return rc;
         }
 
-        public static IntPtr OpenSCManager(Int32 serviceControlManaqerAccess)
+        public static IntPtr OpenSCManager(Int32 serviceControlManagerAccess)
         {
-            IntPtr databaseHandle = NativeMethods.OpenSCManager(null, null, serviceControlManaqerAccess);
+            IntPtr databaseHandle = NativeMethods.OpenSCManager(null, null, serviceControlManagerAccess);
 
             if (databaseHandle == IntPtr.Zero)
             {

@@ -37,7 +37,7 @@ namespace Quest.ZendeRel.ScriptRunner
             return size;
         }
 
-        public static void Decomress(string file)
+        public static void Decompress(string file)
         {
             using (FileStream f = new FileStream(
                         file, FileMode.Open, FileAccess.Read, FileShare.Read))
