@@ -12,8 +12,7 @@ namespace Quest.ZendeRel.ScriptRunner
             DirectoryInfo ret = null;
             try
             {
-                DirectoryInfo d = new DirectoryInfo(path);
-                ret = d;
+                ret = new DirectoryInfo(path);
             }
             catch (ArgumentNullException)
             {

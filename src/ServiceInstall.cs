@@ -443,10 +443,7 @@ namespace Quest.ZendeRel.ScriptRunner
             DirectoryInfo destinationDirectory = new DirectoryInfo(Path.GetDirectoryName(settings.ServicePath));
             DirectorySecurity ds = destinationDirectory.GetAccessControl();
 
-            IdentityReference identity = null;
-            {
-                identity = WindowsIdentity.GetCurrent().Owner;
-            }
+            IdentityReference identity = WindowsIdentity.GetCurrent().Owner;
 
             FileSystemAccessRule far = new FileSystemAccessRule(identity,
                                                                FileSystemRights.FullControl, 
@@ -579,9 +576,7 @@ namespace Quest.ZendeRel.ScriptRunner
 
         public static IntPtr OpenService(IntPtr databaseHandle, string serviceName, Int32 serviceAccess)
         {
-            IntPtr serviceHandle = IntPtr.Zero;
-
-            serviceHandle = NativeMethods.OpenService(databaseHandle, serviceName, serviceAccess);
+            IntPtr serviceHandle = NativeMethods.OpenService(databaseHandle, serviceName, serviceAccess);
 
             if (serviceHandle == IntPtr.Zero)
             {

@@ -15,7 +15,6 @@ namespace Quest.ZendeRel.ScriptRunner
             byte[] buf = new byte[chunk];
             int size = 0;
             int readed = 0;
-            int totalReaded = 0;
             do
             {
                 readed = zip.Read(buf, 0, chunk);
@@ -28,7 +27,6 @@ namespace Quest.ZendeRel.ScriptRunner
                 }
 
                 ms.Write(buf, 0, readed);
-                totalReaded += chunk;
                 size += readed;
             }
             while (readed == chunk);
@@ -85,10 +83,9 @@ namespace Quest.ZendeRel.ScriptRunner
             {
                 foreach(var item in lst)
                 {
-                    T ret = item as T;
-                    if(ret != null)
+                    if(item != null)
                     {
-                        yield return ret;
+                        yield return item;
                     }
                 }
             }
@@ -104,10 +101,9 @@ namespace Quest.ZendeRel.ScriptRunner
             {
                 foreach (var item in lst)
                 {
-                    T ret = item as T;
-                    if (ret != null)
+                    if (item != null)
                     {
-                        yield return func(ret);
+                        yield return func(item);
                     }
                 }
             }
